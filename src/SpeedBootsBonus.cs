@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class SpeedBootsBonus : MonoBehaviour, IBonusable
+{
+    public float Duration;
+    public float bootSpeed;
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        // Any collider on a Player-tagged object triggers this pickup.
+        if (other.gameObject.tag.Equals("Player"))
+        {
+            Activate(other.gameObject.GetComponent<MainCharacter>());
+        }
+    }
+    public void Activate(MainCharacter mainCharacter)
+    {
+        mainCharacter.ResetAbility();
+        mainCharacter.ActivateBonus(mainCharacter.SpeedBootsActivate(Duration, bootSpeed));
+        // Deactivating the pickup keeps it to one use.
+        gameObject.SetActive(false);
+    }
+}
