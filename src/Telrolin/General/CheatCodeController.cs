@@ -62,7 +62,7 @@ namespace Telrolin.General {
 
 		private void Update () {
 
-			string input = Input.inputString;
+			string input = UnityEngine.Input.inputString;
 			if(input.Length > 0) {
 
 				_text += input;

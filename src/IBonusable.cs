@@ -1,0 +1,7 @@
+/// <summary>
+/// A pickup that gives its bonus to a character.
+/// </summary>
+public interface IBonusable
+{
+    void Activate(MainCharacter mainCharacter);
+}

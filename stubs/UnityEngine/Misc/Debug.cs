@@ -1,0 +1,12 @@
+// Stands in for the Unity engine: the log (UnityEngine.Debug), written to the console.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void LogWarning(object message) => Console.WriteLine(message);
+        public static void LogError(object message) => Console.WriteLine(message);
+    }
+}

@@ -1,0 +1,15 @@
+// Stands in for the Unity engine: the screen (UnityEngine.Screen).
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+}
