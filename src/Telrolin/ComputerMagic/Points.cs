@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace Telrolin.ComputerMagic
@@ -16,11 +15,11 @@ namespace Telrolin.ComputerMagic
 		// balance would fall below zero
 		public static bool Adjust(int amount)
 		{
-			long balance = (long)Balance + amount;
+			int balance = Balance + amount;
 			if (balance < 0)
 				return false;
 
-			PlayerPrefs.SetInt(PLAYER_PREFS_KEY, (int)Math.Min(balance, int.MaxValue));
+			PlayerPrefs.SetInt(PLAYER_PREFS_KEY, balance);
 			return true;
 		}
 	}

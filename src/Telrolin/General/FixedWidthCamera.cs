@@ -47,7 +47,7 @@ namespace Telrolin.General {
 			if (Target.orthographic)
 				Target.orthographicSize = width * Screen.height / Screen.width;
 			else
-				Target.fieldOfView = 360 * Mathf.Asin(Screen.height * width / (Screen.width * referencePerspectiveDepth)) / Mathf.PI;
+				Target.fieldOfView = 360 * Mathf.Atan(Screen.height * width / (Screen.width * referencePerspectiveDepth)) / Mathf.PI;
 		}
 	}
 }

@@ -99,7 +99,7 @@ namespace Telrolin.General {
 				started = true;
 				// Without waitBeforeFirstSpawn, the first item spawns right away.
 				spawnDelay = spawnTimeSettings.waitBeforeFirstSpawn ? spawnTimeSettings.interval.Value : 0;
-				nextSpawnTime = Time.time;
+				nextSpawnTime = Time.time + spawnDelay;
 
 				// When inactive, the coroutine starts later in OnEnable.
 				if (gameObject.activeInHierarchy && enabled)
@@ -174,7 +174,7 @@ namespace Telrolin.General {
 
 				started = true;
 				spownDelay = spownTimeSettings.waitBeforeFirstSpown ? spownTimeSettings.interval.Value : 0;
-				nextSpownTime = Time.time;
+				nextSpownTime = Time.time + spownDelay;
 
 				if (gameObject.activeInHierarchy && enabled)
 					StartCoroutine(SpownCoroutine());

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);
-        public static float Asin(float f) => MathF.Asin(f);
+        public static float Atan(float f) => MathF.Atan(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 
         /// <summary>1 for zero and positive values, as in Unity.</summary>

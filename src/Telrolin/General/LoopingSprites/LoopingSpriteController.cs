@@ -130,6 +130,8 @@ namespace Telrolin.General.LoopingSprites
 		/// </summary>
 		public Vector2 FitInBounds(Vector2 vector, bool positiveOnly = true)
 		{
+			Initialize();
+
 			Vector2 resultVector = new Vector2(
 				_bounds.size.x > 0 ? vector.x - Mathf.Sign(vector.x) * (_bounds.size.x * (int)(vector.x / _bounds.size.x)) : 0,
 				_bounds.size.y > 0 ? vector.y - Mathf.Sign(vector.y) * (_bounds.size.y * (int)(vector.y / _bounds.size.y)) : 0
