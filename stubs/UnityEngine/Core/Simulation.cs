@@ -56,7 +56,6 @@ namespace UnityEngine
             }
             Time.time = (float)_time;
             Time.frameDeltaTime = FrameTime * Time.timeScale;
-            Time.frameCount++;
             Starts();
             foreach (MonoBehaviour m in Running())
                 m.Message("Update");
@@ -88,7 +87,6 @@ namespace UnityEngine
             objects.Clear();
             _time = _fixedTime = 0;
             Time.time = Time.frameDeltaTime = 0;
-            Time.frameCount = 0;
             Time.timeScale = 1;
             Time.fixedDeltaTime = 0.02f;
             FrameTime = 0.02f;

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine: axis-aligned boxes (UnityEngine.Bounds).
-using System;
-
 namespace UnityEngine
 {
     public struct Bounds
@@ -16,7 +14,6 @@ namespace UnityEngine
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
         public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 
@@ -32,20 +29,6 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x
                 && point.y >= lo.y && point.y <= hi.y
                 && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            SetMinMax(
-                new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
-                new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
         }
     }
 }

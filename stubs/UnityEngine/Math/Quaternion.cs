@@ -85,18 +85,6 @@ namespace UnityEngine
             return d >= 360f ? 0f : d;
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            float mag = axis.magnitude;
-            if (mag < 0.000001f)
-            {
-                return identity;
-            }
-            double half = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(half) / mag;
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;

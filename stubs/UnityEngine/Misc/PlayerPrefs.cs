@@ -8,9 +8,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public static int GetInt(string key, int defaultValue) => ints.TryGetValue(key, out int value) ? value : defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
         public static void SetInt(string key, int value) => ints[key] = value;
-        public static bool HasKey(string key) => ints.ContainsKey(key);
 
         internal static void Clear() => ints.Clear();
     }

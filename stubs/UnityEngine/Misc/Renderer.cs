@@ -36,12 +36,6 @@ namespace UnityEngine
     {
         [SerializeField] private Vector3[] m_Positions = { Vector3.zero, Vector3.forward };
 
-        public int positionCount
-        {
-            get => m_Positions.Length;
-            set => System.Array.Resize(ref m_Positions, Mathf.Max(0, value));
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_Positions.Length)
@@ -56,20 +50,6 @@ namespace UnityEngine
                 return m_Positions[index];
             Debug.LogError("LineRenderer.GetPosition index out of bounds!");
             return Vector3.zero;
-        }
-
-        /// <summary>The box around the line's world-space points.</summary>
-        public override Bounds bounds
-        {
-            get
-            {
-                if (m_Positions.Length == 0)
-                    return base.bounds;
-                var box = new Bounds(m_Positions[0], Vector3.zero);
-                foreach (Vector3 point in m_Positions)
-                    box.Encapsulate(point);
-                return box;
-            }
         }
     }
 }

@@ -9,18 +9,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
-    public abstract class UnityEventBase
-    {
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.RemoveAll(l => l == call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Calls the listeners present when the call starts, in the order they were added.</summary>
         public void Invoke()
@@ -31,13 +24,11 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.RemoveAll(l => l == call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

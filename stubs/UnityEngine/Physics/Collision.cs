@@ -1,16 +1,12 @@
 // Stands in for the Unity engine: collision messages' data (UnityEngine.Collision2D, Collision).
 namespace UnityEngine
 {
-    /// <summary>Seen from the receiver: collider and rigidbody are the other side's, otherCollider and otherRigidbody its own.</summary>
+    /// <summary>Seen from the receiver: collider and rigidbody are the other side's.</summary>
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
-        public Rigidbody2D otherRigidbody { get; internal set; }
 
-        /// <summary>The other side's velocity less the receiver's, before the contact was resolved.</summary>
-        public Vector2 relativeVelocity { get; internal set; }
 
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
@@ -21,9 +17,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
-
-        /// <summary>The other side's velocity less the receiver's, before the contact was resolved.</summary>
-        public Vector3 relativeVelocity { get; internal set; }
 
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;

@@ -16,9 +16,6 @@ namespace UnityEngine
         /// <summary>Collisions of the last physics step.</summary>
         internal readonly List<ParticleCollisionEvent> collisions = new List<ParticleCollisionEvent>();
 
-        /// <summary>Share of Physics.gravity that accelerates the particles.</summary>
-        public float gravityModifier;
-
         /// <summary>Host side: adds a particle at a world position.</summary>
         public void Emit(Vector3 position, Vector3 velocity) =>
             particles.Add(new Particle { position = position, velocity = velocity });
@@ -36,15 +33,11 @@ namespace UnityEngine
 
     public struct ParticleCollisionEvent
     {
-        internal ParticleCollisionEvent(Component collider, Vector3 intersection, Vector3 velocity)
+        internal ParticleCollisionEvent(Component collider)
         {
             colliderComponent = collider;
-            this.intersection = intersection;
-            this.velocity = velocity;
         }
 
         public Component colliderComponent { get; }
-        public Vector3 intersection { get; }
-        public Vector3 velocity { get; }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
             internal Component collider;
             internal Component body;
             internal bool trigger, flat;
-            internal Vector3 velocity;
             internal Box box;
 
             internal Box WorldBox() => collider is Collider2D c ? c.WorldBox() : ((Collider)collider).WorldBox();
@@ -131,13 +130,13 @@ namespace UnityEngine
             {
                 Rigidbody2D body = c.attachedRigidbody;
                 if (c.enabled && Simulated(body))
-                    shapes.Add(new Shape { collider = c, body = body, trigger = c.isTrigger, flat = true, velocity = Velocity(body) });
+                    shapes.Add(new Shape { collider = c, body = body, trigger = c.isTrigger, flat = true });
             }
             foreach (Collider c in Simulation.All<Collider>())
             {
                 Rigidbody body = c.attachedRigidbody;
                 if (c.enabled)
-                    shapes.Add(new Shape { collider = c, body = body, trigger = c.isTrigger, velocity = Velocity(body) });
+                    shapes.Add(new Shape { collider = c, body = body, trigger = c.isTrigger });
             }
             return shapes;
         }
@@ -269,16 +268,12 @@ namespace UnityEngine
                 {
                     collider = (Collider2D)other.collider,
                     rigidbody = other.body as Rigidbody2D,
-                    otherCollider = (Collider2D)receiver.collider,
-                    otherRigidbody = receiver.body as Rigidbody2D,
-                    relativeVelocity = other.velocity - receiver.velocity,
                 };
             else
                 argument = new Collision
                 {
                     collider = (Collider)other.collider,
                     rigidbody = other.body as Rigidbody,
-                    relativeVelocity = other.velocity - receiver.velocity,
                 };
             GameObject target = receiver.collider.gameObject;
             target.SendToBehaviours(message, argument);
@@ -337,7 +332,6 @@ namespace UnityEngine
                 foreach (ParticleSystem.Particle particle in system.particles)
                 {
                     ParticleSystem.Particle p = particle;
-                    p.velocity += Physics.gravity * (system.gravityModifier * dt);
                     Vector3 step = p.velocity * dt, direction = step.normalized;
                     Shape nearest = null;
                     float nearestDistance = 0f;
@@ -355,7 +349,7 @@ namespace UnityEngine
                         alive.Add(p);
                         continue;
                     }
-                    system.collisions.Add(new ParticleCollisionEvent(nearest.collider, p.position + direction * nearestDistance, p.velocity));
+                    system.collisions.Add(new ParticleCollisionEvent(nearest.collider));
                     if (!hits.Contains(nearest.collider.gameObject))
                         hits.Add(nearest.collider.gameObject);
                 }
