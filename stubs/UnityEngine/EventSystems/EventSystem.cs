@@ -9,16 +9,8 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        /// <summary>The first enabled event system, as in Unity; setting one moves it to the front.</summary>
-        public static EventSystem current
-        {
-            get => systems.Count > 0 ? systems[0] : null;
-            set
-            {
-                if (systems.Remove(value))
-                    systems.Insert(0, value);
-            }
-        }
+        /// <summary>The first enabled event system, as in Unity.</summary>
+        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
         private void OnEnable() => systems.Add(this);
 

@@ -25,12 +25,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
 
-        private static KeyCode MouseKey(int button)
-        {
-            if (button < 0 || button > 6)
-                throw new System.ArgumentException("Invalid mouse button index.");
-            return KeyCode.Mouse0 + button;
-        }
+        private static KeyCode MouseKey(int button) => KeyCode.Mouse0 + button;
 
         /// <summary>Host's side: presses or releases a key.</summary>
         public static void SetKey(KeyCode key, bool down)

@@ -9,7 +9,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The nearest enabled, non-trigger collider in the mask that the ray enters within distance;
-        /// a ray starting inside a collider hits it at its origin, with the normal against the ray.
+        /// a ray starting inside a collider hits it at its origin.
         /// The default mask leaves out layer 2 (Ignore Raycast), as Unity's does.
         /// </summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = ~(1 << 2))
@@ -21,7 +21,7 @@ namespace UnityEngine
                 if (!collider.enabled || collider.isTrigger || !PhysicsWorld.Simulated(collider.attachedRigidbody)
                     || (layerMask & (1 << collider.gameObject.layer)) == 0)
                     continue;
-                if (!PhysicsWorld.RayBox(collider.WorldBox(), origin, dir, distance, out float hitDistance, out Vector3 normal))
+                if (!PhysicsWorld.RayBox(collider.WorldBox(), origin, dir, distance, out float hitDistance))
                     continue;
                 if (nearest.collider != null && hitDistance >= nearest.distance)
                     continue;
@@ -30,7 +30,6 @@ namespace UnityEngine
                     collider = collider,
                     distance = hitDistance,
                     point = origin + dir * hitDistance,
-                    normal = normal,
                 };
             }
             return nearest;
@@ -40,20 +39,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
         public Collider2D collider { get; set; }
-
-        public Transform transform
-        {
-            get
-            {
-                if (collider == null)
-                    return null;
-                Rigidbody2D body = collider.attachedRigidbody;
-                return body != null ? body.transform : collider.transform;
-            }
-        }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }

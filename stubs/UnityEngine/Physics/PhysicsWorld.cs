@@ -283,14 +283,12 @@ namespace UnityEngine
 
         /// <summary>
         /// Where the ray from origin along a unit direction enters the box within maxDistance; a ray
-        /// starting inside hits at 0 with the normal against the ray.
+        /// starting inside hits at 0.
         /// </summary>
-        internal static bool RayBox(Box box, Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+        internal static bool RayBox(Box box, Vector3 origin, Vector3 direction, float maxDistance, out float distance)
         {
             float near = 0f, far = maxDistance;
-            int entry = -1;
             distance = 0f;
-            normal = -direction;
             for (int i = 0; i < box.Dims; i++)
             {
                 float o = Axis(origin, i), d = Axis(direction, i), lo = Axis(box.min, i), hi = Axis(box.max, i);
@@ -303,18 +301,12 @@ namespace UnityEngine
                 float t1 = (lo - o) / d, t2 = (hi - o) / d;
                 if (t1 > t2)
                     (t1, t2) = (t2, t1);
-                if (t1 > near)
-                {
-                    near = t1;
-                    entry = i;
-                }
+                near = Math.Max(near, t1);
                 far = Math.Min(far, t2);
                 if (near > far)
                     return false;
             }
             distance = near;
-            if (entry >= 0)
-                normal = WithAxis(Vector3.zero, entry, -Math.Sign(Axis(direction, entry)));
             return true;
         }
 
@@ -337,7 +329,7 @@ namespace UnityEngine
                     float nearestDistance = 0f;
                     foreach (Shape s in shapes)
                         if (!s.trigger && s.collider.gameObject != system.gameObject
-                            && RayBox(s.box, p.position, direction, step.magnitude, out float d, out _)
+                            && RayBox(s.box, p.position, direction, step.magnitude, out float d)
                             && (nearest == null || d < nearestDistance))
                         {
                             nearest = s;

@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         [SerializeField] private float m_GravityScale = 1f;
-        [SerializeField] private float m_Mass = 1f;
         [SerializeField] private bool m_Simulated = true;
         [SerializeField] private bool m_IsKinematic;
 
@@ -15,12 +14,6 @@ namespace UnityEngine
         {
             get => m_GravityScale;
             set => m_GravityScale = value;
-        }
-
-        public float mass
-        {
-            get => m_Mass;
-            set => m_Mass = value;
         }
 
         /// <summary>A body that is not simulated neither moves nor touches anything, nor do its colliders.</summary>
