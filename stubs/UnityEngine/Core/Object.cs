@@ -59,8 +59,12 @@ namespace UnityEngine
                 return;
             if (obj is GameObject gameObject)
                 gameObject.DestroyHierarchy();
-            else if (obj is Component component && !(component is Transform))
-                component.gameObject.RemoveComponent(component);
+            else if (obj is Component component)
+            {
+                // A Transform goes only with its GameObject, as in Unity.
+                if (!(component is Transform))
+                    component.gameObject.RemoveComponent(component);
+            }
             else
                 obj.destroyed = true;
         }

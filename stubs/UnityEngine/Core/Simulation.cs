@@ -84,7 +84,6 @@ namespace UnityEngine
         public static void Reset()
         {
             DestroyAll();
-            objects.Clear();
             _time = _fixedTime = 0;
             Time.time = Time.frameDeltaTime = 0;
             Time.timeScale = 1;
