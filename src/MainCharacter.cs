@@ -54,7 +54,11 @@ public class MainCharacter : MonoBehaviour
         }
         else
         {
-            velocity.x = moveInput != null && moveInput.HasValue ? moveInput.Value * CurrentSpeed : 0.0f;
+            // While hanging, the rope and gravity keep the swing's sideways speed.
+            if (hook == null || !hook.isHanging)
+            {
+                velocity.x = moveInput != null && moveInput.HasValue ? moveInput.Value * CurrentSpeed : 0.0f;
+            }
             if (jumpPressed && !_jumpWasPressed && _jumpsLeft > 0)
             {
                 velocity.y = jumpSpeed;
@@ -96,22 +100,26 @@ public class MainCharacter : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        Land();
+        Land(collision);
     }
 
     private void OnCollisionStay2D(Collision2D collision)
     {
-        Land();
+        Land(collision);
     }
 
     /// <summary>
-    /// A contact while not rising gives the jumps back.
+    /// Ground under the character (a contact normal pointing up) while not rising gives the jumps
+    /// back; walls and ceilings don't.
     /// </summary>
-    private void Land()
+    private void Land(Collision2D collision)
     {
-        if (_body.velocity.y <= 0.0f)
+        for (int i = 0; i < collision.contactCount; i++)
         {
-            _jumpsLeft = _maxJumps;
+            if (collision.GetContact(i).normal.y > 0.5f && _body.velocity.y <= 0.0f)
+            {
+                _jumpsLeft = _maxJumps;
+            }
         }
     }
 

@@ -269,6 +269,15 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(hit, hook.hookRenderer.GetPosition(1)) < 0.001f);
             Assert.InRange(Vector2.Distance(ann.transform.position, hit), 3.7f, 3.76f);
 
+            // With no move input, the swing carries the character under the anchor and past it.
+            float farthest = 0;
+            for (int i = 0; i < 75; i++)
+            {
+                Simulation.Frame();
+                farthest = Mathf.Max(farthest, ann.transform.position.x);
+            }
+            Assert.True(farthest > 3.5f);
+
             aim.SetHasValue(false);
             Simulation.Seconds(1);
             Assert.False(hook.Thrown);
@@ -317,7 +326,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Jump_ContactWhileRisingGivesNoJumpBack()
+        public void Jump_WallContactGivesNoJumpBackWhileRisingOrFalling()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -328,6 +337,11 @@ namespace Game.Tests
             Simulation.Frames(5);
             Press(KeyCode.W);
             Assert.InRange(Vy(ann), 0.1f, 7);
+
+            Simulation.Seconds(0.8f);
+            Assert.True(ann.transform.position.y > 2);
+            Press(KeyCode.W);
+            Assert.True(Vy(ann) < 0);
         }
 
         [Fact]

@@ -229,6 +229,9 @@ namespace Game.Tests
             Assert.Equal(1.2f, move.Position.x, 3);
             Assert.Equal(1.7f, move.transform.GetChild(0).position.x, 3);
             Assert.Equal(0.7f, move.transform.GetChild(1).position.x, 3);
+            move.Move(new Vector2(-4.6f, 0));
+            Assert.Equal(0.6f, move.Position.x, 3);
+            Assert.Equal(1.1f, move.transform.GetChild(0).position.x, 3);
 
             LoopingSpriteController sky = Backdrop(new Vector2(1, 10), 0.5f);
             var fall = sky.gameObject.AddComponent<LoopingSpriteGravityFall>();
@@ -438,7 +441,12 @@ namespace Game.Tests
             Simulation.Seconds(1.8f);
             Assert.Equal(0, Harvest());
             spawner.enabled = true;
-            Simulation.Seconds(0.5f);
+            Simulation.Seconds(0.3f);
+            spawner.enabled = false;
+            Simulation.Seconds(1);
+            Assert.Equal(0, Harvest());
+            spawner.enabled = true;
+            Simulation.Seconds(0.2f);
             Assert.Equal(0, Harvest());
             Simulation.Seconds(0.2f);
             Assert.Equal(1, Harvest());

@@ -99,7 +99,7 @@ namespace Telrolin.General {
 				started = true;
 				// Without waitBeforeFirstSpawn, the first item spawns right away.
 				spawnDelay = spawnTimeSettings.waitBeforeFirstSpawn ? spawnTimeSettings.interval.Value : 0;
-				nextSpawnTime = Time.time + spawnDelay;
+				nextSpawnTime = Time.time;
 
 				// When inactive, the coroutine starts later in OnEnable.
 				if (gameObject.activeInHierarchy && enabled)
@@ -140,6 +140,7 @@ namespace Telrolin.General {
 
 		private IEnumerator SpawnCoroutine () {
 
+			nextSpawnTime = Time.time + spawnDelay;
 			yield return new WaitForSeconds(spawnDelay);
 			while (true) {
 
@@ -174,7 +175,7 @@ namespace Telrolin.General {
 
 				started = true;
 				spownDelay = spownTimeSettings.waitBeforeFirstSpown ? spownTimeSettings.interval.Value : 0;
-				nextSpownTime = Time.time + spownDelay;
+				nextSpownTime = Time.time;
 
 				if (gameObject.activeInHierarchy && enabled)
 					StartCoroutine(SpownCoroutine());
@@ -211,6 +212,7 @@ namespace Telrolin.General {
 
 		private IEnumerator SpownCoroutine () {
 
+			nextSpownTime = Time.time + spownDelay;
 			yield return new WaitForSeconds(spownDelay);
 			while (true) {
 

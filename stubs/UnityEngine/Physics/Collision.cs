@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: collision messages' data (UnityEngine.Collision2D, Collision).
+// Stands in for the Unity engine: collision messages' data (UnityEngine.Collision2D, ContactPoint2D, Collision).
 namespace UnityEngine
 {
     /// <summary>Seen from the receiver: collider and rigidbody are the other side's.</summary>
@@ -7,9 +7,20 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
 
+        /// <summary>One contact per touching pair.</summary>
+        internal ContactPoint2D contact;
+
+        public int contactCount => 1;
+        public ContactPoint2D GetContact(int index) => contact;
 
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+    }
+
+    public struct ContactPoint2D
+    {
+        /// <summary>Points from the other collider towards the receiver: up for ground under it.</summary>
+        public Vector2 normal { get; internal set; }
     }
 
     /// <summary>Seen from the receiver: collider and rigidbody are the other side's.</summary>

@@ -268,6 +268,7 @@ namespace UnityEngine
                 {
                     collider = (Collider2D)other.collider,
                     rigidbody = other.body as Rigidbody2D,
+                    contact = new ContactPoint2D { normal = Normal(receiver.box, other.box) },
                 };
             else
                 argument = new Collision
@@ -279,6 +280,14 @@ namespace UnityEngine
             target.SendToBehaviours(message, argument);
             if (receiver.body != null && receiver.body.gameObject != target && receiver.body.gameObject.activeInHierarchy)
                 receiver.body.gameObject.SendToBehaviours(message, argument);
+        }
+
+        /// <summary>Along the axis of least penetration, towards the receiver's side.</summary>
+        private static Vector2 Normal(Box receiver, Box other)
+        {
+            int axis = Penetration(receiver, other, 0) <= Penetration(receiver, other, 1) ? 0 : 1;
+            float sign = Axis(receiver.Center, axis) >= Axis(other.Center, axis) ? 1f : -1f;
+            return WithAxis(Vector3.zero, axis, sign);
         }
 
         /// <summary>

@@ -29,9 +29,9 @@ namespace Telrolin.General.Input
         /// </summary>
         public enum MouseButton
         {
-            left = 0,
-            right = 1,
-            middle = 2
+            LEFT = 0,
+            RIGHT = 1,
+            MIDDLE = 2
         }
 
         #endregion

@@ -133,8 +133,8 @@ namespace Telrolin.General.LoopingSprites
 			Initialize();
 
 			Vector2 resultVector = new Vector2(
-				_bounds.size.x > 0 ? vector.x - Mathf.Sign(vector.x) * (_bounds.size.x * (int)(vector.x / _bounds.size.x)) : 0,
-				_bounds.size.y > 0 ? vector.y - Mathf.Sign(vector.y) * (_bounds.size.y * (int)(vector.y / _bounds.size.y)) : 0
+				_bounds.size.x > 0 ? vector.x - (_bounds.size.x * (int)(vector.x / _bounds.size.x)) : 0,
+				_bounds.size.y > 0 ? vector.y - (_bounds.size.y * (int)(vector.y / _bounds.size.y)) : 0
 				);
 
 			if (positiveOnly && resultVector.x < 0)
