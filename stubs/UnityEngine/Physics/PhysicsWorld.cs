@@ -158,6 +158,24 @@ namespace UnityEngine
         private static float Penetration(Box a, Box b, int axis) =>
             Math.Min(Axis(a.max, axis), Axis(b.max, axis)) - Math.Max(Axis(a.min, axis), Axis(b.min, axis));
 
+        /// <summary>The axis of least penetration, its depth, and the side of b that a lies on (+1 or -1).</summary>
+        private static int LeastAxis(Box a, Box b, out float depth, out float sign)
+        {
+            int axis = 0;
+            depth = float.MaxValue;
+            for (int i = 0; i < a.Dims; i++)
+            {
+                float p = Penetration(a, b, i);
+                if (p < depth)
+                {
+                    depth = p;
+                    axis = i;
+                }
+            }
+            sign = Axis(a.Center, axis) >= Axis(b.Center, axis) ? 1f : -1f;
+            return axis;
+        }
+
         private static float OverlapVolume(Box a, Box b)
         {
             float volume = 1f;
@@ -197,18 +215,7 @@ namespace UnityEngine
                     }
                     if (deepest <= 0f)
                         break;
-                    int axis = 0;
-                    float depth = float.MaxValue;
-                    for (int i = 0; i < ownBox.Dims; i++)
-                    {
-                        float p = Penetration(ownBox, solidBox, i);
-                        if (p < depth)
-                        {
-                            depth = p;
-                            axis = i;
-                        }
-                    }
-                    float sign = Axis(ownBox.Center, axis) >= Axis(solidBox.Center, axis) ? 1f : -1f;
+                    int axis = LeastAxis(ownBox, solidBox, out float depth, out float sign);
                     body.transform.position += WithAxis(Vector3.zero, axis, sign * depth);
                     Vector3 velocity = Velocity(body);
                     if (Axis(velocity, axis) * sign < 0f)
@@ -285,8 +292,7 @@ namespace UnityEngine
         /// <summary>Along the axis of least penetration, towards the receiver's side.</summary>
         private static Vector2 Normal(Box receiver, Box other)
         {
-            int axis = Penetration(receiver, other, 0) <= Penetration(receiver, other, 1) ? 0 : 1;
-            float sign = Axis(receiver.Center, axis) >= Axis(other.Center, axis) ? 1f : -1f;
+            int axis = LeastAxis(receiver, other, out _, out float sign);
             return WithAxis(Vector3.zero, axis, sign);
         }
 
