@@ -225,15 +225,16 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void Trigger_StayActsOnlyInsideStayWindow_RestartedByExitAndEnter(bool enterEnabled)
+        [InlineData((Kind)0)]
+        [InlineData(Kind.ACT_ON_TRIGGER_ENTER_2D)]
+        [InlineData(Kind.ACT_ON_TRIGGER_ENTER_2D | Kind.ACT_ON_TRIGGER_EXIT_2D)]
+        public void Trigger_StayActsOnlyInsideStayWindow_RestartedByExitAndEnter(Kind disabled)
         {
             var probe = Box("zone", Vector2.zero, Vector2.one, true).AddComponent<Probe>();
             probe.triggerSettings.minStayTime = 0.09f;
             probe.triggerSettings.maxStayTime = 0.21f;
-            if (!enterEnabled)
-                probe.triggerSettings.events &= ~Kind.ACT_ON_TRIGGER_ENTER_2D;
+            probe.triggerSettings.events &= ~disabled;
+            bool enterEnabled = disabled == 0, exitEnabled = (disabled & Kind.ACT_ON_TRIGGER_EXIT_2D) == 0;
             GameObject mover = Box("mover", Vector2.zero, Vector2.one);
             mover.AddComponent<Rigidbody2D>().isKinematic = true;
             Simulation.Seconds(0.5f);
@@ -243,7 +244,7 @@ namespace Game.Tests
             Simulation.Frame();
             mover.transform.position = Vector2.zero;
             Simulation.Seconds(0.5f);
-            Assert.Equal(once + " EXIT " + once, probe.States);
+            Assert.Equal(once + (exitEnabled ? " EXIT " : " ") + once, probe.States);
         }
     }
 }

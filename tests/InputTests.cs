@@ -302,6 +302,8 @@ namespace Game.Tests
             group.group = new AnalogInput1D[] { C1(o, 7f, false), C1(o, 2f, false) };
             Assert.False(group.HasValue);
             Assert.Equal(0f, group.Value);
+            group.strategy = Strategy.USE_AVERAGE;
+            Assert.Equal(0f, group.Value);
             group.ignoreNoneValues = false;
             Assert.True(group.HasValue);
         }

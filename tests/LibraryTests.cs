@@ -337,6 +337,15 @@ namespace Game.Tests
             Assert.True(b.Purchased);
             Assert.False(a.Purchased);
             Assert.Equal("onAttachNonPurchased onAttachNonPurchased onPurchase", string.Join(" ", log));
+            var gone = new GameObject("gone");
+            gone.SetActive(false);
+            var stale = gone.AddComponent<PurchasableItemController>();
+            ((UnityEvent)Get(stale, "onAlreadyPurchased")).AddListener(() => log.Add("stale"));
+            stale.Item = b;
+            Object.Destroy(gone);
+            log.Clear();
+            shop.TryPurchase();
+            Assert.Equal("onAlreadyPurchased", string.Join(" ", log));
             PurchasableItem sameKey = Set(Item(30), "stateKeyInPlayerPrefs", Get(b, "stateKeyInPlayerPrefs"));
             Assert.True(sameKey.Purchased);
         }

@@ -116,13 +116,15 @@ namespace Telrolin.General {
 			// OnEnable reads Animators, so the list is fetched here the first time this component
 			// is enabled.
 			for (int i = 0; i < Animators.Count; i++)
-				Animators[i].enabled = true;
+				if (Animators[i] != null)
+					Animators[i].enabled = true;
 		}
 
 		private void OnDisable () {
 
 			for (int i = 0; i < Animators.Count; i++)
-				Animators[i].enabled = false;
+				if (Animators[i] != null)
+					Animators[i].enabled = false;
 		}
 
 		public void Rebind () {

@@ -125,8 +125,8 @@ namespace Telrolin.General.Input
                         ++used;
                     }
 
-                // If nothing contributed, used is 0 and 0/0 gives NaN.
-                if (strategy == Strategy.USE_AVERAGE)
+                // If nothing contributed, used is 0 and the average stays 0.
+                if (strategy == Strategy.USE_AVERAGE && used > 0)
                     result /= used;
 
                 // When present, the multiplier input's value is applied even if its HasValue is

@@ -74,11 +74,11 @@ namespace Telrolin.General.LevelFlow
         /// <param name="size">Total amount of levels in the set</param>
         protected void InformLevel(int index, int size)
         {
-            // A destroyed Unity listener compares equal to null while staying in the set, so it is
-            // queued here and removed after the loop, because changing a HashSet during foreach
-            // would throw.
+            // A destroyed Unity listener equals null (through Equals, as the interface-typed !=
+            // only checks the reference) while staying in the set, so it is queued here and
+            // removed after the loop, because changing a HashSet during foreach would throw.
             foreach (var listener in _listeners)
-                if (listener != null)
+                if (listener != null && !listener.Equals(null))
                     listener.Level(this, index, size);
                 else
                     _clearQueue.Enqueue(listener);
@@ -98,7 +98,7 @@ namespace Telrolin.General.LevelFlow
             // Entries that compare as null are queued and dropped after the loop, the same way as
             // in InformLevel.
             foreach (var listener in _listeners)
-                if (listener != null)
+                if (listener != null && !listener.Equals(null))
                     listener.Stage(this, index, levelSize);
                 else
                     _clearQueue.Enqueue(listener);
@@ -115,7 +115,7 @@ namespace Telrolin.General.LevelFlow
             // Entries that compare as null are queued and dropped after the loop, the same way as
             // in InformLevel.
             foreach (var listener in _listeners)
-                if (listener != null)
+                if (listener != null && !listener.Equals(null))
                     listener.Stopped(this);
                 else
                     _clearQueue.Enqueue(listener);
@@ -132,7 +132,7 @@ namespace Telrolin.General.LevelFlow
             // Entries that compare as null are queued and dropped after the loop, the same way as
             // in InformLevel.
             foreach (var listener in _listeners)
-                if (listener != null)
+                if (listener != null && !listener.Equals(null))
                     listener.Started(this);
                 else
                     _clearQueue.Enqueue(listener);

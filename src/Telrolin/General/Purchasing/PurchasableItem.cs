@@ -92,9 +92,9 @@ namespace Telrolin.General.Purchasing
 			// Send 'em deeber!
 			foreach (Ilistener listener in _listeners)
 			{
-				// Destroyed Unity objects compare equal to null here, so subscribers that were
-				// destroyed without unsubscribing get pruned.
-				if (listener != null)
+				// The interface-typed != only checks the reference; a destroyed Unity object equals
+				// null through its Equals, so subscribers destroyed without unsubscribing get pruned.
+				if (listener != null && !listener.Equals(null))
 					mapper(listener);
 				else
 				{

@@ -247,13 +247,13 @@ namespace Telrolin.General.Trigger {
 
         private void OnTriggerExit2D(Collider2D collision) {
             TriggerInfo info = new TriggerInfo { state = TriggerInfo.State.EXIT, dimm = TriggerInfo.Dimm.DIMM_2D, trigger2D = collision };
-            // Exit is filtered too, so a rejected Exit leaves the timer entry in place until the
-            // next Enter resets it.
+            // The timer entry goes before the filters, so a rejected or disabled Exit still ends
+            // the contact's Stay time.
+            if (_contacts.ContainsKey(collision.gameObject))
+                _contacts.Remove(collision.gameObject);
             if (!EventPassesFilters(triggerSettings.OnTriggerExit2D, info, collision.gameObject, 
                 collision.attachedRigidbody != null, collision.attachedRigidbody != null ? collision.attachedRigidbody.velocity : Vector2.zero)) 
                 return;
-            if (_contacts.ContainsKey(collision.gameObject))
-                _contacts.Remove(collision.gameObject);
             Act(info);
         }
 
@@ -285,11 +285,11 @@ namespace Telrolin.General.Trigger {
 
         private void OnCollisionExit2D(Collision2D collision) {
             TriggerInfo info = new TriggerInfo { state = TriggerInfo.State.EXIT, dimm = TriggerInfo.Dimm.DIMM_2D, collision2D = collision };
+            if (_contacts.ContainsKey(collision.gameObject))
+                _contacts.Remove(collision.gameObject);
             if (!EventPassesFilters(triggerSettings.OnCollisionExit2D, info, collision.gameObject,
                 collision.rigidbody != null, collision.rigidbody != null ? collision.rigidbody.velocity : Vector2.zero)) 
                 return;
-            if (_contacts.ContainsKey(collision.gameObject))
-                _contacts.Remove(collision.gameObject);
             Act(info);
         }
 
@@ -319,11 +319,11 @@ namespace Telrolin.General.Trigger {
 
         private void OnTriggerExit(Collider other) {
             TriggerInfo info = new TriggerInfo { state = TriggerInfo.State.EXIT, dimm = TriggerInfo.Dimm.DIMM_3D, trigger3D = other };
+            if (_contacts.ContainsKey(other.gameObject))
+                _contacts.Remove(other.gameObject);
             if (!EventPassesFilters(triggerSettings.OnTriggerExit3D, info, other.gameObject,
                 other.attachedRigidbody != null, other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero))
                 return;
-            if (_contacts.ContainsKey(other.gameObject))
-                _contacts.Remove(other.gameObject);
             Act(info);
         }
 
@@ -353,11 +353,11 @@ namespace Telrolin.General.Trigger {
 
         private void OnCollisionExit(Collision collision) {
             TriggerInfo info = new TriggerInfo { state = TriggerInfo.State.EXIT, dimm = TriggerInfo.Dimm.DIMM_3D, collision3D = collision };
+            if (_contacts.ContainsKey(collision.gameObject))
+                _contacts.Remove(collision.gameObject);
             if (!EventPassesFilters(triggerSettings.OnCollisionExit3D, info, collision.gameObject,
                 collision.rigidbody != null, collision.rigidbody != null ? collision.rigidbody.velocity : Vector3.zero)) 
                 return;
-            if (_contacts.ContainsKey(collision.gameObject))
-                _contacts.Remove(collision.gameObject);
             Act(info);
         }
 

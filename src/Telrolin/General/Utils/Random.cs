@@ -1,12 +1,11 @@
 using System;
+using System.Security.Cryptography;
 using UnityEngine;
 
 namespace Telrolin.General.Utils
 {
     public static class Random
     {
-        private static System.Random random = new System.Random((int)DateTime.Now.Ticks);
-
         /// <summary>
         /// Generates a random string of lowercase letters of the given length.
         /// </summary>
@@ -17,8 +16,9 @@ namespace Telrolin.General.Utils
             // A zero or negative length returns an empty key.
             for (int i = 0; i < length; i++)
             {
-                // Next's upper bound is exclusive, so 'z' + 1 lets 'z' be drawn.
-                key += ((char)random.Next('a', 'z' + 1)).ToString();
+                // Drawn from the cryptographic generator, so a key can't be guessed from the time
+                // it was made. The upper bound is exclusive, so 'z' + 1 lets 'z' be drawn.
+                key += ((char)RandomNumberGenerator.GetInt32('a', 'z' + 1)).ToString();
             }
 
             return key;
