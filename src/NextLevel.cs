@@ -14,14 +14,14 @@ public class NextLevel : MonoBehaviour
     /// <summary>
     /// Names of characters that have already arrived, so each GameObject name is counted only once.
     /// </summary>
-    private HashSet<string> girlLeft;
+    private HashSet<string> arrivedNames;
     private bool coroutineStarted;
 
     private void OnEnable()
     {
         currentactivePlayer = 0;
         selectionManager = GameObject.FindWithTag("SelectionManager").GetComponent<CharacterSelect>().characterSelectionManager;
-        girlLeft = new HashSet<string>();
+        arrivedNames = new HashSet<string>();
     }
 
     private void Update()
@@ -41,14 +41,14 @@ public class NextLevel : MonoBehaviour
     }
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if(girlLeft.Contains(other.gameObject.name))
+        if(arrivedNames.Contains(other.gameObject.name))
         {
             return;
         }
 
         if(other.gameObject.CompareTag("Player"))
         {
-            girlLeft.Add(other.gameObject.name);
+            arrivedNames.Add(other.gameObject.name);
             currentactivePlayer++;
             // Stop the arrived character where it stands and reset its animator, then disable
             // MainCharacter so it no longer moves.

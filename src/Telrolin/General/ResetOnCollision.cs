@@ -32,7 +32,7 @@ namespace Telrolin.General {
 		public UnityEvent onReset;
 
 		private bool _invoked;
-		private float _awakeDate;
+		private float _resetTime;
 
 		public void Invoke () {
 
@@ -43,7 +43,7 @@ namespace Telrolin.General {
 
 				// The due time is stored so that re-enabling this component waits only for the
 				// time left.
-				_awakeDate = Time.time + delay;
+				_resetTime = Time.time + delay;
 				// When inactive, no coroutine is started here; OnEnable starts it later.
 				if (isActiveAndEnabled)
 					StartCoroutine(ResetRoutine(delay));
@@ -85,7 +85,7 @@ namespace Telrolin.General {
 			// Resumes a reset that was interrupted by disabling, using the time left until the
 			// stored due time.
 			if (_invoked)
-				StartCoroutine(ResetRoutine(_awakeDate - Time.time));
+				StartCoroutine(ResetRoutine(_resetTime - Time.time));
 		}
 
 		private void OnDisable () {

@@ -71,10 +71,10 @@ namespace Telrolin.General.Input
             // Cache first frame's pos
             var pos = triggerObject.transform.position;
 
-            var speed = triggerObject.GetComponent<Rigidbody2D>();
+            var body = triggerObject.GetComponent<Rigidbody2D>();
             float estimatedSpeed;
 
-            if (speed == null)
+            if (body == null)
             {
                 // Without a Rigidbody2D, speed is estimated from the distance moved over one
                 // frame, so this waits a frame.
@@ -86,7 +86,7 @@ namespace Telrolin.General.Input
                 else
                     estimatedSpeed = (triggerObject.transform.position - pos).magnitude / Time.deltaTime;
             }
-            else estimatedSpeed = speed.velocity.magnitude;
+            else estimatedSpeed = body.velocity.magnitude;
 
             // Clamped speed mapped to 0..1 over the speed range, e.g. speed 8 in 4..12 gives 0.5.
             var factor = speedRange.Mass(estimatedSpeed, true);

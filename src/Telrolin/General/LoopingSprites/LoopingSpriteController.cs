@@ -231,7 +231,7 @@ namespace Telrolin.General.LoopingSprites
 			public Transform transform;
 			private Rect rect;
 
-			private void IncludeSpritesFromTransfrom(Transform trans, bool includeHidden, bool includeChildren, ref bool initialized)
+			private void IncludeSpritesFromTransform(Transform trans, bool includeHidden, bool includeChildren, ref bool initialized)
 			{
 				if (!includeHidden && !trans.gameObject.activeSelf)
 					return;
@@ -248,23 +248,23 @@ namespace Telrolin.General.LoopingSprites
 							{
 								// Rect is stored relative to the transform position so Bounds
 								// follows the object as it moves.
-								Vector2 currTopLeft = rect.min + (Vector2)Transform.position, currBottomRight = rect.max + (Vector2)Transform.position;
-								Vector2 rendererTopLeft = spriteRenderers[i].bounds.min, rendererBottomRight = spriteRenderers[i].bounds.max;
+								Vector2 currMin = rect.min + (Vector2)Transform.position, currMax = rect.max + (Vector2)Transform.position;
+								Vector2 rendererMin = spriteRenderers[i].bounds.min, rendererMax = spriteRenderers[i].bounds.max;
 
-								if (currTopLeft.x > rendererTopLeft.x)
-									currTopLeft.x = rendererTopLeft.x;
+								if (currMin.x > rendererMin.x)
+									currMin.x = rendererMin.x;
 
-								if (currTopLeft.y > rendererTopLeft.y)
-									currTopLeft.y = rendererTopLeft.y;
+								if (currMin.y > rendererMin.y)
+									currMin.y = rendererMin.y;
 
-								if (currBottomRight.x < rendererBottomRight.x)
-									currBottomRight.x = rendererBottomRight.x;
+								if (currMax.x < rendererMax.x)
+									currMax.x = rendererMax.x;
 
-								if (currBottomRight.y < rendererBottomRight.y)
-									currBottomRight.y = rendererBottomRight.y;
+								if (currMax.y < rendererMax.y)
+									currMax.y = rendererMax.y;
 
-								rect.min = currTopLeft - (Vector2)Transform.position;
-								rect.max = currBottomRight - (Vector2)Transform.position;
+								rect.min = currMin - (Vector2)Transform.position;
+								rect.max = currMax - (Vector2)Transform.position;
 							}
 							else
 							{
@@ -278,7 +278,7 @@ namespace Telrolin.General.LoopingSprites
 				if (includeChildren)
 				{
 					for (int i = 0; i < trans.childCount; i++)
-						IncludeSpritesFromTransfrom(trans.GetChild(i), includeHidden, includeChildren, ref initialized);
+						IncludeSpritesFromTransform(trans.GetChild(i), includeHidden, includeChildren, ref initialized);
 				}
 			}
 
@@ -290,7 +290,7 @@ namespace Telrolin.General.LoopingSprites
 				// Stays false if no qualifying sprite is found, leaving a zero-size rect at the
 				// object position.
 				bool hasSpriteRenderers = false;
-				IncludeSpritesFromTransfrom(Transform, includeHidden, includeChildren, ref hasSpriteRenderers);
+				IncludeSpritesFromTransform(Transform, includeHidden, includeChildren, ref hasSpriteRenderers);
 			}
 
 			public Rect Bounds

@@ -139,10 +139,10 @@ namespace Telrolin.General.Purchasing
 		[System.NonSerialized]
 		private bool _purchased;
 
-		private const string PLAYER_PREFS_PREFFIX = "PurchasableItem: ";
-		private string PlayerPrefsKey => PLAYER_PREFS_PREFFIX + stateKeyInPlayerPrefs;
+		private const string PLAYER_PREFS_PREFIX = "PurchasableItem: ";
+		private string PlayerPrefsKey => PLAYER_PREFS_PREFIX + stateKeyInPlayerPrefs;
 
-		private void Initailize()
+		private void Initialize()
 		{
 			if (_initialized)
 				return;
@@ -158,7 +158,7 @@ namespace Telrolin.General.Purchasing
 		{
 			get
 			{
-				Initailize();
+				Initialize();
 
 				return _purchased;
 			}
