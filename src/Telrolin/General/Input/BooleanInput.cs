@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Telrolin.General.Input
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Telrolin.General.Input;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -57,7 +56,7 @@ namespace Telrolin.General.Input
             // and the raycast call fails.
             var eventData = new PointerEventData(EventSystem.current);
 
-            eventData.position = new Vector2(position.x, position.y);
+            eventData.position = position;
             var raycastResults = new List<RaycastResult>();
             EventSystem.current.RaycastAll(eventData, raycastResults);
 

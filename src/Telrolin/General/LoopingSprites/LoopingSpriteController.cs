@@ -90,7 +90,7 @@ namespace Telrolin.General.LoopingSprites
 				// Looping fix
 				Rect boundRect = _objects[i].Bounds; // Look up current bounds
 				Vector2 boundMin = boundRect.min, boundMax = boundRect.max;
-				Vector3 loopFix = Vector2.zero;
+				Vector3 loopFix = Vector3.zero;
 
 				// A sprite that fully leaves one side is shifted by one bounds length to the other
 				// side; only one wrap per axis per call, which suffices because delta was reduced
@@ -242,7 +242,7 @@ namespace Telrolin.General.LoopingSprites
 				{
 					for (int i = 0; i < spriteRenderers.Length; i++)
 					{
-						if (includeHidden || spriteRenderers[i].enabled == true)
+						if (includeHidden || spriteRenderers[i].enabled)
 						{
 							if (initialized)
 							{

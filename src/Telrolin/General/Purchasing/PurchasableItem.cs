@@ -1,5 +1,4 @@
 using Telrolin.ComputerMagic;
-using Telrolin.General.Selectables;
 using Telrolin.General.Utils;
 using System.Collections.Generic;
 using UnityEngine;

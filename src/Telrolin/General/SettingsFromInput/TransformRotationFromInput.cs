@@ -1,4 +1,3 @@
-using Telrolin.General.Input;
 using UnityEngine;
 
 namespace Telrolin.General.SettingsFromInput {

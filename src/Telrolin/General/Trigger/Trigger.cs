@@ -395,11 +395,11 @@ namespace Telrolin.General.Trigger {
                 Rigidbody2D rb2d = null;
                 if (evt.colliderComponent is Collider2D) {
                     active.dimm = TriggerInfo.Dimm.DIMM_2D;
-                    active.trigger2D = ((Collider2D)evt.colliderComponent);
+                    active.trigger2D = (Collider2D)evt.colliderComponent;
                     rb2d = active.trigger2D.attachedRigidbody;
                 } else {
                     active.dimm = TriggerInfo.Dimm.DIMM_3D;
-                    active.trigger3D = ((Collider)evt.colliderComponent);
+                    active.trigger3D = (Collider)evt.colliderComponent;
                     rb3d = active.trigger3D.attachedRigidbody;
                 }
 

@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using UnityEngine;
 
 namespace Telrolin.General.Utils
 {
@@ -17,7 +16,7 @@ namespace Telrolin.General.Utils
             {
                 // Drawn from the cryptographic generator, so a key can't be guessed from the time
                 // it was made. The upper bound is exclusive, so 'z' + 1 lets 'z' be drawn.
-                key += ((char)RandomNumberGenerator.GetInt32('a', 'z' + 1)).ToString();
+                key += (char)RandomNumberGenerator.GetInt32('a', 'z' + 1);
             }
 
             return key;
