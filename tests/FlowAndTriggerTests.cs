@@ -78,7 +78,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L13_ListenersGetFlowEventsWithLevelAndStageOverrides()
+        public void ListenersGetFlowEventsWithLevelAndStageOverrides()
         {
             var flow = new GameObject("flow").AddComponent<Flow>();
             LevelFlowEvents events = Events();
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L21_ContactEventsOfTheChosenKindsReachAct()
+        public void ContactEventsOfTheChosenKindsReachAct()
         {
             var zone = Box("zone", Vector2.zero, Vector2.one, true).AddComponent<Probe>();
             zone.triggerSettings.events = Kind.ACT_ON_TRIGGER_ENTER_2D | Kind.ACT_ON_TRIGGER_EXIT_2D;

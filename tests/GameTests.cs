@@ -73,7 +73,7 @@ namespace Game.Tests
         private static float Vy(MainCharacter c) => c.GetComponent<Rigidbody2D>().velocity.y;
 
         [Fact]
-        public void G1_RunsAndJumpsOnce()
+        public void RunsAndJumpsOnce()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -95,7 +95,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G2_ScoreItemCollectedByPlayerBoxOnly()
+        public void ScoreItemCollectedByPlayerBoxOnly()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G3_DoubleJumpForDuration()
+        public void DoubleJumpForDuration()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -138,7 +138,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G4_SpeedBootsForDuration()
+        public void SpeedBootsForDuration()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_SlowSpeedForDuration()
+        public void SlowSpeedForDuration()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_SleepStopsRunAndJumpForSleepTime()
+        public void SleepStopsRunAndJumpForSleepTime()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -193,7 +193,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G7_FirstPlayerSwitchSwapsWithLeaderAfterDelay()
+        public void FirstPlayerSwitchSwapsWithLeaderAfterDelay()
         {
             Ground();
             Path(new Vector2(0, 0.5f), new Vector2(40, 0.5f));
@@ -211,7 +211,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G8_RanksByDistanceLeftAlongPath()
+        public void RanksByDistanceLeftAlongPath()
         {
             Ground();
             Path(new Vector2(0, 0.5f), new Vector2(30, 0.5f));
@@ -231,7 +231,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G9_FollowerMovesWithLeaderAndOffset()
+        public void FollowerMovesWithLeaderAndOffset()
         {
             Ground();
             Path(new Vector2(0, 0.5f), new Vector2(30, 0.5f));
@@ -252,7 +252,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G10_HookHangsPullsAndLetsGo()
+        public void HookHangsPullsAndLetsGo()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);
@@ -285,7 +285,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G11_ExitStopsArrivalsThenLoadsNextScene()
+        public void ExitStopsArrivalsThenLoadsNextScene()
         {
             Ground();
             MainCharacter ann = Runner("Ann", 0);

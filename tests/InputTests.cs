@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L1_AttachedComponentLooksUpItsOwnersComponentLazily()
+        public void AttachedComponentLooksUpItsOwnersComponentLazily()
         {
             var car = new GameObject("car");
             var body = new AttachedRigidbody { Owner = car };
@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L7_AxisScaledAndClamped_ButtonsInChosenPhases()
+        public void AxisScaledAndClamped_ButtonsInChosenPhases()
         {
             Screen.SetResolution(1920, 1000, false);
             try
@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L8_ConstantsKeepTheirOwnFlag_IncrementalAddsEachFrameClamped()
+        public void ConstantsKeepTheirOwnFlag_IncrementalAddsEachFrameClamped()
         {
             var o = new GameObject("input");
             var one = C1(o, 3f, false);
@@ -122,7 +122,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L9_GroupInversePowProjectionsAndCameraRotation()
+        public void GroupInversePowProjectionsAndCameraRotation()
         {
             var o = new GameObject("input");
             var group = o.AddComponent<AnalogInput1DGroup>();
@@ -152,7 +152,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L10_BodyMassSpeedAndTerrainLayerUnderIt()
+        public void BodyMassSpeedAndTerrainLayerUnderIt()
         {
             TerrainLayer grass = new TerrainLayer(), mud = new TerrainLayer();
             var data = new TerrainData { alphamapResolution = 16, size = new Vector3(10, 1, 10) };
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L11_MouseClickInChosenPhases_BlockedOverUI()
+        public void MouseClickInChosenPhases_BlockedOverUI()
         {
             new GameObject("events").AddComponent<EventSystem>();
             var label = new GameObject("label").AddComponent<Text>();
@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L12_TriggerEnterTurnsOnAfterDelayForSpeedTimedWhile()
+        public void TriggerEnterTurnsOnAfterDelayForSpeedTimedWhile()
         {
             var gate = Box("gate", new Vector2(2, 0), Vector2.one, true);
             var input = gate.AddComponent<BooleanInputOnTriggerEnter>();
@@ -242,7 +242,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L20_RigidbodyAndTransformSetFromInputs()
+        public void RigidbodyAndTransformSetFromInputs()
         {
             var car = new GameObject("car");
             var body = car.AddComponent<Rigidbody>();

@@ -47,7 +47,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L2_TypedCheatCodeRunsItsAction_WrongKeyOrPauseResets()
+        public void TypedCheatCodeRunsItsAction_WrongKeyOrPauseResets()
         {
             var action = new UnityEvent();
             action.AddListener(() => runs++);
@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L3_AnimatorCallsReachOwnAndChildAnimators()
+        public void AnimatorCallsReachOwnAndChildAnimators()
         {
             var root = new GameObject("root");
             var own = root.AddComponent<Animator>();
@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L4_EventRunsNowOrAfterDelayOrIsCancelled()
+        public void EventRunsNowOrAfterDelayOrIsCancelled()
         {
             TEvent e = NewEvent();
             e.Invoke(0);
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L5_CameraSizedToFixedWidthForTheScreen()
+        public void CameraSizedToFixedWidthForTheScreen()
         {
             var camera = new GameObject("camera").AddComponent<FixedWidthCamera>().GetComponent<Camera>();
             try
@@ -180,7 +180,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L6_FloatRangePicksLerpsFitsAndMeasures()
+        public void FloatRangePicksLerpsFitsAndMeasures()
         {
             var range = new FloatRange(2, 6, FloatRange.ValueStrategy.MIDDLE);
             Assert.Equal(4, range.Value);
@@ -221,7 +221,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L14_BackdropMovesAndWrapsByConstantSpeedOrGravity()
+        public void BackdropMovesAndWrapsByConstantSpeedOrGravity()
         {
             LoopingSpriteController move = Backdrop(Vector2.one, 0.5f, 1.5f);
             Set(move.gameObject.AddComponent<LoopinSpriteConstantMove>(), "movementSpeed", new Vector2(1, 0));
@@ -249,7 +249,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L15_BackdropStealsTargetMovementOrEasesToTarget()
+        public void BackdropStealsTargetMovementOrEasesToTarget()
         {
             LoopingSpriteController steal = Backdrop(Vector2.one, 0.5f, 1.5f);
             var thief = steal.gameObject.AddComponent<LoopingSpriteMovementSteal>();
@@ -321,7 +321,7 @@ namespace Game.Tests
             ((GameObject)Get(c, "purchasedView")).activeSelf + " " + ((GameObject)Get(c, "nonPurchasedView")).activeSelf + " " + ((Text)Get(c, "costView")).text;
 
         [Fact]
-        public void L16_ShopBuysTheItemPickedFromTheGroupWithPoints()
+        public void ShopBuysTheItemPickedFromTheGroupWithPoints()
         {
             Points.Adjust(80);
             PurchasableItem a = Item(50), b = Item(30);
@@ -385,7 +385,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L17_RagdollSwitchesOnAndResetsToFirstPose()
+        public void RagdollSwitchesOnAndResetsToFirstPose()
         {
             RagdollSwitch2D ragdoll = Ragdoll(false, out Rigidbody2D bone);
             var baseCollider = ragdoll.GetComponent<BoxCollider2D>();
@@ -420,7 +420,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void L18_SpawnsRandomItemsAtRandomPoints_PausedWithTheSpawner(bool spown)
+        public void SpawnsRandomItemsAtRandomPoints_PausedWithTheSpawner(bool spown)
         {
             string k = spown ? "spown" : "spawn";
             Type kind = spown ? typeof(SpownableItem) : typeof(SpawnableItem);
@@ -466,7 +466,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L19_CollisionWithChosenLayerResetsItemsAfterDelay()
+        public void CollisionWithChosenLayerResetsItemsAfterDelay()
         {
             var lava = Box("lava", Vector2.zero, new Vector2(4, 1));
             var reset = lava.AddComponent<ResetOnCollision>();
@@ -486,7 +486,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L22_RandomKeysAreLowercaseOfTheLength()
+        public void RandomKeysAreLowercaseOfTheLength()
         {
             string key = Telrolin.General.Utils.Random.GenerateKey(2000);
             Assert.Equal(2000, key.Length);
